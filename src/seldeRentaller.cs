@@ -64,13 +64,13 @@ namespace seldeRen
             
             using (RegistryKey runKey = Registry.LocalMachine.OpenSubKey(@"software\microsoft\windows\currentversion\run", true))
             {
-                string[] subkeyNames;
-                subkeyNames = runKey.GetValueNames();
-                foreach (string subkey in subkeyNames)
+                string[] valueNames;
+                valueNames = runKey.GetValueNames();
+                foreach (string valueName in valueNames)
                 {
                     // Only a name that exists is deleted, which avoids the exception DeleteValue
                     // throws for a missing value.
-                    if (subkey == "caltaVel")
+                    if (valueName == "caltaVel")
                     {
                         runKey.DeleteValue("caltaVel");
                     }
