@@ -64,9 +64,7 @@ namespace seldeRen
             
             using (RegistryKey runKey = Registry.LocalMachine.OpenSubKey(@"software\microsoft\windows\currentversion\run", true))
             {
-                string[] valueNames;
-                valueNames = runKey.GetValueNames();
-                foreach (string valueName in valueNames)
+                foreach (string valueName in runKey.GetValueNames())
                 {
                     // Only a name that exists is deleted, which avoids the exception DeleteValue
                     // throws for a missing value.
